@@ -10,7 +10,7 @@ namespace Apontador
 
         public static string connString()
         {
-            return @"server = 192.168.11.22;
+            return @"server = " + (Environment.GetEnvironmentVariable("APONTADOR_SERVIDOR") ?? "192.168.11.22") + @";
                                 Database = PONTO;
                                     User ID=<db_user>;Password=<db_password>; ";
         }
@@ -103,7 +103,7 @@ namespace Apontador
 
         public static string connStringHelp()
         {
-            return @"server = 192.168.11.22;
+            return @"server = " + (Environment.GetEnvironmentVariable("APONTADOR_SERVIDOR") ?? "192.168.11.22") + @";
                                 Database = HELPWEB3;
                                     User ID=<db_user>;Password=<db_password>; ";
         }

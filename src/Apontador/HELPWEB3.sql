@@ -1,0 +1,1 @@
+create table tbusuarios (tbusuarios_cpf varchar(14), tbusuarios_trabalhando int);
