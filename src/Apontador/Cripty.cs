@@ -21,18 +21,14 @@ namespace Apontador
         }
         public static string Crip(string st_Original)
         {
-            string networkString;
             var encodedBytes = Encoding.ASCII.GetBytes(st_Original);
-            networkString = System.Convert.ToBase64String(encodedBytes);
-            return networkString;
+            return System.Convert.ToBase64String(encodedBytes);
         }
 
         public static string DeCrip(string st_Original)
         {
-            string DecodedtString;
-            var dedcodedBytes = System.Convert.FromBase64String(st_Original);
-            DecodedtString = Encoding.ASCII.GetString(dedcodedBytes);
-            return DecodedtString;
+            var decodedBytes = System.Convert.FromBase64String(st_Original);
+            return Encoding.ASCII.GetString(decodedBytes);
         }
     }
 }
