@@ -80,7 +80,7 @@ namespace Apontador
             {
                 myConnection.Open();
                 SqlTransaction myTransaction = myConnection.BeginTransaction();
-                using (SqlCommand Comando = new SqlCommand(sSql.ToString(), myConnection))
+                using (SqlCommand Comando = new SqlCommand(sSql, myConnection))
                 {
                     try
                     {
